@@ -1,13 +1,9 @@
 using System;
 using MostreamHD;
 using MostreamHD.UI;
-using UDE;
-using UDM;
-using UDP;
-using UDS;
-using UDT;
 using UnityEngine;
 using UnityEngine.UI;
+using VelbeDor.Services;
 using Random = System.Random;
 
 /// <summary>

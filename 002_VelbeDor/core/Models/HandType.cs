@@ -1,0 +1,8 @@
+namespace VelbeDor.Models
+{
+    public enum HandType
+    {
+        Left,
+        Right
+    }
+}
