@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using VelbeDor.Models;
+using VelbeDor.Services;
+using VelbeDor.Services.Uart;
+using Xunit;
+
+namespace VelbeDor.Tests
+{
+    public class DeviceTests
+    {
+        private static CalibrationManager Cm() => new CalibrationManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+
+        /// <summary>A connected loopback pair: the device's stream and the fake receiver's end.</summary>
+        private static (Stream device, Stream receiver) Pair()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var client = new TcpClient();
+            client.Connect((IPEndPoint)listener.LocalEndpoint);
+            var receiver = listener.AcceptTcpClient().GetStream();
+            listener.Stop();
+            receiver.ReadTimeout = 5000;
+            return (client.GetStream(), receiver);
+        }
+
+        private static byte[] Read(Stream s, int count)
+        {
+            var b = new byte[count];
+            s.ReadExactly(b);
+            return b;
+        }
+
+        private static void Write(Stream s, string text) => s.Write(Encoding.ASCII.GetBytes(text));
+
+        [Fact]
+        public void FramesFollowTheGlovesCommand()
+        {
+            Assert.Equal(new byte[] { 0x44, 0x59, 0x04, 0xFF }, UartProtocol.Frame(UartProtocol.CmdInfo));
+            Assert.Equal(new byte[] { 0x44, 0x59, 0x08, 2, 10, 10, 0xFF }, UartProtocol.Frame(UartProtocol.CmdVibration, 2, 10, 10));
+        }
+
+        [Theory]
+        [InlineData("name=UDRX0123,channel=3,rssi=52\r", true)]
+        [InlineData("channel3", false)]
+        [InlineData("=3", false)]
+        [InlineData("channel=3,rssi=abc", false)]
+        [InlineData("", false)]
+        public void ReportsParseOrAreRejected(string line, bool valid)
+        {
+            var report = UartProtocol.ParseReport(line);
+            Assert.Equal(valid, report != null);
+            if (valid)
+                Assert.Equal(52, UartProtocol.Number(report, "rssi"));
+        }
+
+        [Fact]
+        public void DeviceTakesTheReceiversReportsAndSendsCommands()
+        {
+            var cm = Cm();
+            var (stream, receiver) = Pair();
+            var device = new DeviceModel(stream, cm);
+            Write(receiver, "hand=R,name=UDRX0123,sn=DR000123R9,version=1.0.2,channel=3,rssi=52,link=3,glove=0.0.5\r\n"
+                + "joyX=0.5,joyY=0,joy=1,a=0,b=1,menu=0,pad=0,trigger=0.6,grab=0.1\r\nrssi=x,channel=9\r\nchannel=4\r\n");
+            var watch = Stopwatch.StartNew();
+            while (device.Channel != 4 && watch.ElapsedMilliseconds < 5000)
+                Thread.Sleep(10);
+
+            Assert.Equal(4, device.Channel);
+            Assert.Equal(52, device.RssiValue);
+            Assert.Equal(HandType.Right, device.Hand);
+            Assert.Equal(("UDRX0123", "DR000123R9", "1.0.2", "0.0.5"), (device.DeviceName, device.SerialNum, device.FirmwareVersion, device.FirmwareVersionGlove));
+            Assert.True(device.HandConnectStatus >= HandConnectStatus.Unknown);
+            var input = cm.GetGloveInputData(HandType.Right);
+            Assert.Equal(0.5f, input.joyX);
+            Assert.True(input.joyButton && input.bButton && !input.aButton && input.trgButton && !input.grabTouch);
+
+            device.Pc2Mcu_SetChannel(2);
+            device.Pc2Mcu_StopReceive(1);
+            Assert.Equal(new byte[] { 0x44, 0x59, 0x07, 2, 0xFF, 0x44, 0x59, 0x06, 1, 0xFF }, Read(receiver, 10));
+        }
+
+        [Fact]
+        public void VibrationIsSentOnlyWhileEnabled()
+        {
+            var cm = Cm();
+            var (stream, receiver) = Pair();
+            Write(receiver, "hand=L\r\n");
+            var manager = new DeviceManager(cm);
+            Assert.True(manager.Add(new DeviceModel(stream, cm)));
+            Assert.Equal(UartProtocol.Frame(UartProtocol.CmdInfo), Read(receiver, 4));
+
+            manager.SendVibration(HandType.Left, 2, 10, 10);
+            manager.SetVibrationEnable(HandType.Left, true);
+            manager.SendVibration(HandType.Left, 1, 10, 10);
+            manager.SetVibrationEnable(HandType.Left, false);
+            manager.SendVibration(HandType.Left, 2, 10, 10);
+
+            Assert.Equal(UartProtocol.Frame(UartProtocol.CmdVibration, 1, 10, 10), Read(receiver, 7));
+            receiver.ReadTimeout = 300;
+            Assert.Throws<IOException>(() => receiver.ReadByte());
+        }
+    }
+}
