@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
-using System.Management;
 using System.Threading;
 using VelbeDor.Interfaces;
 using VelbeDor.Models;
@@ -30,22 +29,9 @@ namespace VelbeDor.Services
         public string[] GetGloveNames()
         {
             Scan();
-            var names = new List<string>();
-            try
-            {
-                using var searcher = new ManagementObjectSearcher("select * from Win32_PnPEntity where Name like '%(COM%' and DeviceID like 'USB%'");
-                foreach (ManagementBaseObject obj in searcher.Get())
-                {
-                    string name = obj.Properties["Name"].Value.ToString();
-                    if (!_devices.Any(d => d?.serialPort != null && name.Contains("(" + d.serialPort.PortName + ")")))
-                        names.Add(name);
-                }
-            }
-            catch (Exception)
-            {
-                // No WMI here, or it failed: what was gathered so far.
-            }
-            return names.ToArray();
+            return HardwareInfo.GetHarewareInfo(HardwareInfo.HardwareEnum.Win32_PnPEntity, "Name", "USB")
+                .Where(name => name.Contains("(COM") && !_devices.Any(d => d?.serialPort != null && name.Contains("(" + d.serialPort.PortName + ")")))
+                .ToArray();
         }
 
         public List<DeviceModel> GetDevices()

@@ -1,4 +1,3 @@
-using VelbeDor.Config;
 using VelbeDor.Setting;
 using System;
 using System.Windows;

@@ -37,7 +37,7 @@ namespace VelbeDor.Calibration
                 // 等待音效播放
                 await Task.Delay(100);
                 // 导航到下一页
-                this.Navigate(new Uri("Views/Calibration/Calib_Step1.xaml", UriKind.Relative));
+                this.Navigate(new Uri("/Views/Calibration/Calib_Step1.xaml", UriKind.Relative));
                 // One-shot handler: it unsubscribes itself on the first Navigated event.
                 this.Navigated += CalibrationWindow_Navigated;
             }

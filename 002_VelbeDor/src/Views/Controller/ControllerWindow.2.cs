@@ -1,7 +1,4 @@
-using AR1_linear;
 using AutoUpdaterDotNET;
-using CoreOSC;
-using CoreOSC.IO;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Serilog;
@@ -21,7 +18,6 @@ using System.Windows.Threading;
 using VelbeDor.Models;
 using VelbeDor.Utils;
 using VelbeDor.Views.Setting;
-using VelbeDor.Views.TopBar;
 using Application = System.Windows.Application;
 using Color = System.Windows.Media.Color;
 using Timer = System.Threading.Timer;
@@ -33,17 +29,6 @@ namespace VelbeDor.Views.Controller;
 /// </summary>
 public partial class ControllerWindow
 {
-    /// <summary>
-    /// The member names are used verbatim as WMI class names in GetHarewareInfo.
-    /// </summary>
-    public enum HardwareEnum
-    {
-        Win32_SerialPort,
-        Win32_USBControllerDevice,
-        Win32_PnPEntity,
-        Win32_USBHub
-    }
-
     #region VRSetting_左手Z角度_Max
 
     /// <summary>
@@ -1113,40 +1098,5 @@ public partial class ControllerWindow
         Btn_Match_1.IsEnabled = enabled;
         // Only glove slots 1 and 3 have a match button.
         Btn_Match_3.IsEnabled = enabled;
-    }
-
-    /// <summary>
-    /// Returns the propKey value of every device in the WMI class whose DeviceID contains PID_VID,
-    /// leaving out composite-device entries. Returns an empty array when nothing matches.
-    /// </summary>
-    private string[] GetHarewareInfo(HardwareEnum hardType, string propKey, string PID_VID)
-    {
-        List<string> list = new List<string>();
-        // Trying to add all devices that contains PID and VID to list;
-        try
-        {
-            using ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from " + hardType.ToString());
-            foreach (ManagementBaseObject obj in searcher.Get())
-            {
-                if (obj.Properties[propKey].Value != null && obj.Properties["DeviceID"].Value.ToString().Contains(PID_VID))
-                {
-                    string description = obj.Properties[propKey].Value.ToString();
-                    // "Verbundgerät" is the German Windows name for a composite device, so the
-                    // filter also works on German systems.
-                    if (!description.Contains("Composite") && !description.Contains("Verbundgerät"))
-                    {
-                        list.Add(description);
-                    }
-                }
-            }
-
-            return list.ToArray();
-        }
-        catch (Exception)
-        {
-            // Any WMI failure, including a device with no DeviceID, returns what was gathered so
-            // far instead of throwing.
-            return list.ToArray();
-        }
     }
 }

@@ -15,6 +15,7 @@ using VelbeDor.Views.Setting;
 
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using VelbeDor.Extensions;
+using VelbeDor.Utils;
 using System.Windows.Interop;
 using static VelbeDor.Setting.OSCManager;
 using Newtonsoft.Json.Linq;

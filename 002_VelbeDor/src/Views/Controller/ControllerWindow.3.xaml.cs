@@ -1,16 +1,9 @@
-using Aliyun.OSS;
 using AutoUpdaterDotNET;
 using VelbeDor.Extensions;
 using VelbeDor.Interfaces;
-using VelbeDor.Lang;
 using VelbeDor.Models;
-using VelbeDor.Properties;
-using VelbeDor.Readers;
-using VelbeDor.Readers.V1_45;
 using VelbeDor.Setting;
 using VelbeDor.Utils;
-using VelbeDor.ViewDataBinding;
-using VelbeDor.Views.Base;
 using VelbeDor.Views.Setting;
 using System;
 using System.Collections.Concurrent;
@@ -25,9 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using VelbeDor.Controls;
-using VelbeDor.Services.Device;
-using VelbeDor.Services.Device.System;
 namespace VelbeDor.Views.Controller {
     public partial class ControllerWindow : Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         /// <summary>
@@ -43,6 +33,7 @@ namespace VelbeDor.Views.Controller {
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Func<Task>(async () =>
                 {
                     await CheckVersionsAsync();
+                    await CheckDeviceVersionsAsync();
 
                     // Without a Wi-Fi SSID or a recognisable host, the target labels keep their
                     // previous text.

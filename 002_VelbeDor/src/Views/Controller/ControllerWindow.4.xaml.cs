@@ -5,12 +5,8 @@ using System.Drawing;
 using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms;
 using System.Windows.Media;
 using System.Windows.Threading;
-using VelbeDor.Library;
-using VelbeDor.Library.Driver;
-using VelbeDor.Library.Firmware;
 using Button = System.Windows.Controls.Button;
 using Image = System.Windows.Controls.Image;
 

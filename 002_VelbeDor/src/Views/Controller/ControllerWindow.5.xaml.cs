@@ -1,4 +1,3 @@
-using AR1_linear;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Serilog.Events;
@@ -14,20 +13,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
-using Aliyun.OSS;
 using VelbeDor.Models;
-using VelbeDor.Models.FW;
-using VelbeDor.Properties;
 using VelbeDor.Services;
-using VelbeDor.Services.Log;
 using VelbeDor.Services.Uart;
 using static System.Collections.Specialized.BitVector32;
 using static VelbeDor.Services.Uart.UartProtocol;
-using static VelbeDor.Common.CustomMsg;
-using static VelbeDor.Models.FW.Driver;
 using MessageBox = System.Windows.MessageBox;
-using static VelbeDor.Services.MatchService;
-using VelbeDor.Views.Dialogs;
 
 namespace VelbeDor.Views.Controller
 {
@@ -39,7 +30,7 @@ namespace VelbeDor.Views.Controller
         /// 检查固件版本并更新手柄升级按钮显示状态
         /// 逻辑：遍历所有设备 → 对比当前版本与目标固件版本 → 控制升级按钮/检测文本显示
         /// </summary>
-        private async Task CheckVersionsAsync()
+        private async Task CheckDeviceVersionsAsync()
         {
             // The empty catch swallows every exception. A failure at any step leaves the panels as
             // far as they got, and the returned task still completes normally.

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.TextFormatting;
 using VelbeDor.Models;
-using VelbeDor.Modules;
 using VelbeDor.Setting;
 
 namespace VelbeDor.Views.Controller

@@ -9,13 +9,6 @@
 // </auto-generated>
 //------------------------------------------------------------------------------
 
-using Bluegiga.BLE.Responses.ATTClient;
-using Bluegiga.BLE.Responses.Connection;
-using Bluegiga.BLE.Responses.GAP;
-using HandyControl.Controls;
-using HandyControl.Expression.Shapes;
-using HandyControl.Interactivity;
-using Language;
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -31,7 +24,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Shapes;
-using VelbeDor.Property;
 
 
 namespace VelbeDor.Views.Controller {
@@ -1494,25 +1486,17 @@ namespace VelbeDor.Views.Controller {
         #line hidden
         
         
-        #line 3061 "..\..\..\..\..\Views\Controller\ControllerWindow.xaml"
-        internal System.Windows.Controls.TextBlock UserAgree_Exit_Btn;
-        
-        #line default
-        #line hidden
-        
-        
         #line 3064 "..\..\..\..\..\Views\Controller\ControllerWindow.xaml"
         internal System.Windows.Controls.Grid Grid_Privacy;
         
         #line default
         #line hidden
         
+        internal System.Windows.Controls.TextBlock TB_RX_TargetVer;
         
-        #line 3097 "..\..\..\..\..\Views\Controller\ControllerWindow.xaml"
-        internal System.Windows.Controls.TextBlock Privacy_Exit_Btn;
+        internal System.Windows.Controls.TextBlock TB_Handleft_TargetVer;
         
-        #line default
-        #line hidden
+        internal System.Windows.Controls.TextBlock TB_HandRight_TargetVer;
         
         private bool _contentLoaded;
         
@@ -3086,8 +3070,37 @@ namespace VelbeDor.Views.Controller {
             #line default
             #line hidden
             return;
+            case 231:
+            this.TB_RX_TargetVer = ((System.Windows.Controls.TextBlock)(target));
+            return;
+            case 232:
+            this.TB_Handleft_TargetVer = ((System.Windows.Controls.TextBlock)(target));
+            return;
+            case 233:
+            this.TB_HandRight_TargetVer = ((System.Windows.Controls.TextBlock)(target));
+            return;
             }
             this._contentLoaded = true;
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "10.0.1.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IStyleConnector.Connect(int connectionId, object target) {
+            System.Windows.EventSetter eventSetter;
+            switch (connectionId)
+            {
+            case 1:
+            eventSetter = new System.Windows.EventSetter();
+            eventSetter.Event = System.Windows.UIElement.PreviewTextInputEvent;
+            eventSetter.Handler = new System.Windows.Input.TextCompositionEventHandler(this.NumericTextBox_PreviewTextInput);
+            ((System.Windows.Style)(target)).Setters.Add(eventSetter);
+            eventSetter = new System.Windows.EventSetter();
+            eventSetter.Event = System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent;
+            eventSetter.Handler = new System.Windows.Controls.TextChangedEventHandler(this.NumericTextBox_TextChanged);
+            ((System.Windows.Style)(target)).Setters.Add(eventSetter);
+            break;
+            }
         }
     }
 }

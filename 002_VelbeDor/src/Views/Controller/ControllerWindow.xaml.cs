@@ -15,7 +15,6 @@ using VelbeDor.Setting;
 using VelbeDor.Extensions;
 using System.Windows.Controls.Primitives;
 using System.Threading.Tasks;
-using TouchSocket.Core;
 
 namespace VelbeDor.Views.Controller
 {

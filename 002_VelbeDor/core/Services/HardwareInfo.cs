@@ -1,27 +1,13 @@
-using AutoUpdaterDotNET;
-using VelbeDor.Config;
-using VelbeDor.Logging;
-using System.IO.Ports;
+using System;
+using System.Collections.Generic;
 using System.Management;
-using System.Windows;
-using VelbeDor.Views.Links;
-using VelbeDor.Items;
-using System.Windows.Controls;
-using System.Resources;
-using System.Windows.Media.Animation;
-using System.Media;
-using VelbeDor.Log;
-using Newtonsoft.Json;
-using System.Net.NetworkInformation;
-using System.Windows.Controls.Primitives;
-using VelbeDor.Setting;
 
-namespace VelbeDor.Views.Controller
+namespace VelbeDor.Services
 {
     /// <summary>
-    /// ControllerWindow.xaml 的互動邏輯
+    /// WMI device lookup: the glove list comes from here.
     /// </summary>
-    public partial class ControllerWindow : Window
+    public static class HardwareInfo
     {
         /// <summary>
         /// Each member name is spelled exactly as a WMI class name, so the name itself is the
@@ -82,10 +68,47 @@ namespace VelbeDor.Views.Controller
             Win32_NetworkClient, // 網路客戶
             Win32_NetworkProtocol, // 網路通訊協定
             /// <summary>
-            /// This is the last member. Members added after it get new ordinal values, and the
-            /// earlier ordinals stay unchanged.
+            /// Members added after this one get new ordinal values, and the earlier ordinals stay
+            /// unchanged.
             /// </summary>
-            Win32_PnPEntity //all device
+            Win32_PnPEntity, //all device
+            Win32_USBControllerDevice,
+            Win32_USBHub
+        }
+
+        /// <summary>
+        /// Returns the propKey value of every device in the WMI class whose DeviceID contains PID_VID,
+        /// leaving out composite-device entries. Returns an empty array when nothing matches.
+        /// </summary>
+        public static string[] GetHarewareInfo(HardwareEnum hardType, string propKey, string PID_VID)
+        {
+            List<string> list = new List<string>();
+            // Trying to add all devices that contains PID and VID to list;
+            try
+            {
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from " + hardType.ToString());
+                foreach (ManagementBaseObject obj in searcher.Get())
+                {
+                    if (obj.Properties[propKey].Value != null && obj.Properties["DeviceID"].Value.ToString().Contains(PID_VID))
+                    {
+                        string description = obj.Properties[propKey].Value.ToString();
+                        // "Verbundgerät" is the German Windows name for a composite device, so the
+                        // filter also works on German systems.
+                        if (!description.Contains("Composite") && !description.Contains("Verbundgerät"))
+                        {
+                            list.Add(description);
+                        }
+                    }
+                }
+
+                return list.ToArray();
+            }
+            catch (Exception)
+            {
+                // Any WMI failure, including a device with no DeviceID, returns what was gathered so
+                // far instead of throwing.
+                return list.ToArray();
+            }
         }
     }
 }
