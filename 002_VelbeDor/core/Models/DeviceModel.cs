@@ -36,9 +36,9 @@ namespace VelbeDor.Models
         {
         }
 
-        /// <summary>Opens the receiver's port, 115200 8N1.</summary>
+        /// <summary>Opens the receiver's port, 115200 8N1; a dialog that locks it reads lines with a 1 s timeout.</summary>
         public DeviceModel(string portName, CalibrationManager calibrationManager)
-            : this(Open(new SerialPort(portName, 115200, Parity.None, 8, StopBits.One) { DtrEnable = true }), null, calibrationManager)
+            : this(Open(new SerialPort(portName, 115200, Parity.None, 8, StopBits.One) { DtrEnable = true, ReadTimeout = 1000 }), null, calibrationManager)
         {
         }
 

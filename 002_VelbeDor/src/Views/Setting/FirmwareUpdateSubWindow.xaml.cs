@@ -84,7 +84,7 @@ namespace VelbeDor.Views.Setting
             int readTimeout = port.ReadTimeout;
             try
             {
-                // The receiver's reader lets go of a locked port within one of its 200 ms reads.
+                // The receiver's reader lets go of a locked port within one of its 20 ms polls.
                 Thread.Sleep(300);
                 port.ReadTimeout = 3000;
                 port.DiscardInBuffer();
