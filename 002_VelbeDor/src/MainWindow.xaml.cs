@@ -64,8 +64,16 @@ namespace VelbeDor
 
         private void Calibration_Click(object sender, RoutedEventArgs e)
         {
-            _calibrationWindow.Navigate(new Uri("/Views/Calibration/Calib_MainPage.xaml", UriKind.Relative));
-            _calibrationWindow.Show();
+            // A wizard already showing is only brought to the front, so a running step is not cut short.
+            if (_calibrationWindow.IsVisible)
+            {
+                _calibrationWindow.Activate();
+            }
+            else
+            {
+                _calibrationWindow.Navigate(new Uri("/Views/Calibration/Calib_MainPage.xaml", UriKind.Relative));
+                _calibrationWindow.Show();
+            }
         }
 
         private void Settings_Click(object sender, RoutedEventArgs e)

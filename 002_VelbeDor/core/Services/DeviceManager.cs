@@ -19,10 +19,13 @@ namespace VelbeDor.Services
         private readonly DeviceModel[] _devices = new DeviceModel[2];
         private readonly HashSet<string> _notReceivers = new HashSet<string>();
         private readonly bool[] _vibrationEnable = new bool[2];
+        private readonly Timer _scanTimer;
 
+        /// <summary>Scans at once and every 2 s after, so the gloves are read from the start.</summary>
         public DeviceManager(CalibrationManager calibrationManager)
         {
             _calibrationManager = calibrationManager;
+            _scanTimer = new Timer(state => Scan(), null, 0, 2000);
         }
 
         /// <summary>USB serial devices by their PnP name, leaving out the receivers' ports.</summary>

@@ -19,13 +19,13 @@ namespace VelbeDor.Calibration
             switch (OSCManager.LanguageIndex)
             {
                 case "0":
-                    _mediaPlayer.Open(new Uri("pack://application:,,,/Media/Calib_Fin_zh.mp3"));
+                    _mediaPlayer.Open(new Uri("pack://siteoforigin:,,,/Media/Calib_Fin_zh.mp3"));
                     break;
                 case "1":
-                    _mediaPlayer.Open(new Uri("pack://application:,,,/Media/Calib_Fin_en.mp3"));
+                    _mediaPlayer.Open(new Uri("pack://siteoforigin:,,,/Media/Calib_Fin_en.mp3"));
                     break;
                 case "2":
-                    _mediaPlayer.Open(new Uri("pack://application:,,,/Media/Calib_Fin_jp.mp3"));
+                    _mediaPlayer.Open(new Uri("pack://siteoforigin:,,,/Media/Calib_Fin_jp.mp3"));
                     break;
             }
             _mediaPlayer.Play();

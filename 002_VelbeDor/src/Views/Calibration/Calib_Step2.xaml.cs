@@ -71,6 +71,8 @@ namespace VelbeDor.Calibration
             timer.Dispose();
             ((MainWindow)System.Windows.Application.Current.MainWindow).isCalibrated = false;
             NavigationWindow navigationWindow = (NavigationWindow)this.Parent;
+            // Back to Cancel first, as Step1 leaves it: only the hold's end takes Ready to Calibrated and counts.
+            _CalibrationManager.SetCalibrationStatus(ECalibrationStatus.Cancel);
             if (_CalibrationManager.GetLastCalibrationStatus() == ECalibrationStatus.Calibrated)
             { _CalibrationManager.SetCalibrationStatus(ECalibrationStatus.Calibrated); }
             else { _CalibrationManager.SetCalibrationStatus(ECalibrationStatus.NotCalibrated); }

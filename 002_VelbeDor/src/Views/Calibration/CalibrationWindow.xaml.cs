@@ -28,7 +28,7 @@ namespace VelbeDor.Calibration
         }
         public async void Show(bool is_auto = false)
         {
-            this.Show();
+            base.Show();
             if (is_auto)
             {
                 // 播放音效

@@ -152,6 +152,13 @@ namespace VelbeDor.Views.Controller
             }
         }
 
+        /// <summary>Closing hides, so HandSettingWindow can show this window again.</summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            Hide();
+            e.Cancel = true;
+        }
+
         /// <summary>
         /// Pasted text passes only when it is all digits, as NumberValidationTextBox lets typed text.
         /// </summary>
