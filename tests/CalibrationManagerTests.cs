@@ -102,6 +102,23 @@ namespace VelbeDor.Tests
         }
 
         [Fact]
+        public void AnalogValuesScaleOverTheirRangeAndAreZeroWhileOff()
+        {
+            var cm = New();
+            var r = HandType.Right;
+            cm.SetTriggerValueMin(r, 0.25f);
+            cm.SetTriggerValue(r, 0.75f);
+            cm.SetGloveInputData(r, new GloveInputData { trigger = 0.5f, trackpad = 0.75f, grab = 0.25f });
+            var d = cm.GetGloveInputData(r);
+            Assert.Equal(new[] { 0.5f, 0.5f, 0f }, new[] { d.trigger, d.trackpad, d.grab });
+
+            cm.SetGloveInputData(r, new GloveInputData { trigger = 1f, trackpad = 0.75f, grab = 0.75f });
+            cm.SetTrackpadOn(r, false);
+            d = cm.GetGloveInputData(r);
+            Assert.Equal(new[] { 1f, 0f, 0.5f }, new[] { d.trigger, d.trackpad, d.grab });
+        }
+
+        [Fact]
         public void LinkIsUpOnlyWhileInputIsRecent()
         {
             var cm = New();

@@ -67,9 +67,7 @@ namespace VelbeDor.Tests
             var device = new DeviceModel(stream, cm);
             Write(receiver, "hand=R,name=UDRX0123,sn=DR000123R9,version=1.0.2,channel=3,rssi=52,link=3,glove=0.0.5\r\n"
                 + "joyX=0.5,joyY=0,joy=1,a=0,b=1,menu=0,pad=0,trigger=0.6,grab=0.1\r\nrssi=x,channel=9\r\nchannel=4\r\n");
-            var watch = Stopwatch.StartNew();
-            while (device.Channel != 4 && watch.ElapsedMilliseconds < 5000)
-                Thread.Sleep(10);
+            WaitFor(() => device.Channel == 4);
 
             Assert.Equal(4, device.Channel);
             Assert.Equal(52, device.RssiValue);
@@ -83,6 +81,36 @@ namespace VelbeDor.Tests
             device.Pc2Mcu_SetChannel(2);
             device.Pc2Mcu_StopReceive(1);
             Assert.Equal(new byte[] { 0x44, 0x59, 0x07, 2, 0xFF, 0x44, 0x59, 0x06, 1, 0xFF }, Read(receiver, 10));
+        }
+
+        [Fact]
+        public void ReportedThumbChangeReachesTheManagerAndGatesTheStick()
+        {
+            var cm = Cm();
+            var (stream, receiver) = Pair();
+            var device = new DeviceModel(stream, cm);
+            Write(receiver, "hand=L,thumb=0\r\njoyX=0.5,joyY=0,joy=1\r\nchannel=2\r\n");
+            WaitFor(() => device.Channel == 2);
+            Assert.False(cm.GetThumOn(HandType.Left));
+            var input = cm.GetGloveInputData(HandType.Left);
+            Assert.Equal(0f, input.joyX);
+            Assert.False(input.joyButton);
+
+            // The box turns it on; a line repeating the receiver's old state does not undo that.
+            cm.SetThumbOn(HandType.Left, true);
+            Write(receiver, "thumb=0,channel=3\r\n");
+            WaitFor(() => device.Channel == 3);
+            Assert.True(cm.GetThumOn(HandType.Left));
+            input = cm.GetGloveInputData(HandType.Left);
+            Assert.Equal(0.5f, input.joyX);
+            Assert.True(input.joyButton);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 5000)
+                Thread.Sleep(10);
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace VelbeDor.Models
 
         private readonly Stream _stream;
         private readonly CalibrationManager _calibrationManager;
+        private bool? _thumbOn; // last thumb state this receiver reported
 
         /// <summary>Talks to a receiver through <paramref name="stream"/> (the serial port's stream in the program).</summary>
         public DeviceModel(Stream stream, CalibrationManager calibrationManager) : this(null, stream, calibrationManager)
@@ -128,6 +129,14 @@ namespace VelbeDor.Models
             if (report.ContainsKey("channel")) Channel = (int)Number(report, "channel");
             if (report.ContainsKey("rssi")) RssiValue = (int)Number(report, "rssi");
             if (report.ContainsKey("link")) HandConnectStatus = (HandConnectStatus)(int)Number(report, "link");
+            if (report.ContainsKey("thumb") && Hand.HasValue)
+            {
+                // Only a change is handed on, so a line sent for another value leaves the box's choice.
+                bool thumbOn = Number(report, "thumb") != 0;
+                if (thumbOn != _thumbOn)
+                    _calibrationManager.SetThumbOn(Hand.Value, thumbOn);
+                _thumbOn = thumbOn;
+            }
             if (report.ContainsKey("joyX") && Hand.HasValue)
             {
                 _calibrationManager.SetGloveInputData(Hand.Value, new GloveInputData

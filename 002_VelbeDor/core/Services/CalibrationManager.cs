@@ -92,8 +92,9 @@ namespace VelbeDor.Services
             }
         }
 
-        /// <summary>The glove's input with the stick calibrated (-1..1, dead zone applied) and the
-        /// trackpad/trigger/grab states decided by their switch and threshold.</summary>
+        /// <summary>The glove's input with the stick calibrated (-1..1, dead zone applied; 0 and not
+        /// pressed while the thumb is off), each analog value scaled over its range (start 0, end 1;
+        /// 0 while off) and the trackpad/trigger/grab states decided by their switch and threshold.</summary>
         public GloveInputData GetGloveInputData(HandType hand)
         {
             lock (_lock)
@@ -103,10 +104,12 @@ namespace VelbeDor.Services
                 var s = _hands[hand];
                 var d = new GloveInputData
                 {
-                    joyX = Scale(raw.joyX, s.Stick.CenterX, s.Stick.MinX, s.Stick.MaxX),
-                    joyY = Scale(raw.joyY, s.Stick.CenterY, s.Stick.MinY, s.Stick.MaxY),
-                    joyButton = raw.joyButton, aButton = raw.aButton, bButton = raw.bButton, menu = raw.menu,
-                    trackpad = raw.trackpad, trigger = raw.trigger, grab = raw.grab,
+                    joyX = s.ThumbOn ? Scale(raw.joyX, s.Stick.CenterX, s.Stick.MinX, s.Stick.MaxX) : 0,
+                    joyY = s.ThumbOn ? Scale(raw.joyY, s.Stick.CenterY, s.Stick.MinY, s.Stick.MaxY) : 0,
+                    joyButton = s.ThumbOn && raw.joyButton, aButton = raw.aButton, bButton = raw.bButton, menu = raw.menu,
+                    trackpad = s.TrackpadOn ? Range(raw.trackpad, s.TrackpadValue, s.TrackpadValueMax) : 0,
+                    trigger = s.TriggerOn ? Range(raw.trigger, s.TriggerValueMin, s.TriggerValue) : 0,
+                    grab = s.GrabOn ? Range(raw.grab, s.GrabValue, s.GrabValueMax) : 0,
                     trackpad_touch = s.TrackpadOn && raw.trackpad >= s.TrackpadValue,
                     trgButton = s.TriggerOn && raw.trigger >= s.TriggerValue,
                     grabTouch = s.GrabOn && raw.grab >= s.GrabValue
@@ -120,6 +123,11 @@ namespace VelbeDor.Services
         {
             float span = v >= center ? max - center : center - min;
             return span > 0 ? Math.Clamp((v - center) / span, -1f, 1f) : 0;
+        }
+
+        private static float Range(float v, float start, float end)
+        {
+            return end > start ? Math.Clamp((v - start) / (end - start), 0f, 1f) : 0;
         }
 
         /// <summary>True while glove input has arrived within the last second.</summary>

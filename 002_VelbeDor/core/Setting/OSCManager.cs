@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using VelbeDor.Extensions;
 using VelbeDor.Models;
 using VelbeDor.Services;
 
@@ -15,7 +16,8 @@ namespace VelbeDor.Setting
 {
     /// <summary>
     /// Sends both gloves' input as OSC 1.0 messages over UDP, every 20 ms to each started output:
-    /// OSC to /VelbeDor/{Left|Right}/{control} (x, y, pressed), VMC to /VMC/Ext/Con.
+    /// OSC to /VelbeDor/{Left|Right}/{control} (x, y, pressed), VMC to /VMC/Ext/Con; the controls
+    /// only while the controller module is on.
     /// </summary>
     public class OSCManager
     {
@@ -114,6 +116,8 @@ namespace VelbeDor.Setting
                     {
                         if (offset)
                             Send(endPoint, osc ? Message("/VelbeDor/Calibration", status, _calibrationManager.GetCalibrationCount()) : Message("/VMC/Ext/OK", 1, status));
+                        if (!ServiceCollectionExtensions.isControllerModule)
+                            continue;
                         foreach (HandType hand in new[] { HandType.Left, HandType.Right })
                         {
                             GloveInputData d = _calibrationManager.GetGloveInputData(hand);

@@ -10,7 +10,8 @@ namespace VelbeDor.Services.Uart
     /// Receiver to PC: CRLF text lines of comma-separated key=value pairs. CmdInfo is answered with a
     /// state line, and the receiver sends one again whenever a value changes:
     /// hand=L|R, name, sn, version (receiver), channel (1-based), rssi (positive magnitude),
-    /// link (HandConnectStatus as a number), glove (glove firmware, "99.99.99" = no glove).
+    /// link (HandConnectStatus as a number), glove (glove firmware, "99.99.99" = no glove),
+    /// thumb (the glove's thumb switch: 1 on, 0 off).
     /// Each glove input is one line: joyX, joyY (raw stick), joy, a, b, menu (1 = pressed),
     /// pad, trigger, grab (0..1).
     /// </summary>

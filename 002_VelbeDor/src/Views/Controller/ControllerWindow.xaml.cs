@@ -685,7 +685,8 @@ namespace VelbeDor.Views.Controller
 
         private void Calib_Restart(object sender, RoutedEventArgs e)
         {
-
+            this.Calib_Fin.Visibility = Visibility.Hidden;
+            this.Calib_CenterPoint.Visibility = Visibility.Visible;
         }
         private void Calib_Finish(object sender, RoutedEventArgs e)
         {
