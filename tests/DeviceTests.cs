@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using Microsoft.Win32.SafeHandles;
 using VelbeDor.Models;
 using VelbeDor.Services;
 using VelbeDor.Services.Uart;
@@ -111,6 +114,48 @@ namespace VelbeDor.Tests
             var watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < 5000)
                 Thread.Sleep(10);
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int posix_openpt(int flags);
+
+        [DllImport("libc")]
+        private static extern int grantpt(int fd);
+
+        [DllImport("libc")]
+        private static extern int unlockpt(int fd);
+
+        [DllImport("libc")]
+        private static extern IntPtr ptsname(int fd);
+
+        [Fact]
+        public void ReaderGoesOnAfterADialogsReadLineAndAQuietSecond()
+        {
+            // A receiver on a pseudo terminal, its other end a serial port as the device opens it, less DTR (no pty has it).
+            int master = posix_openpt(2 | 0x100); // O_RDWR | O_NOCTTY
+            Assert.True(master >= 0 && grantpt(master) == 0 && unlockpt(master) == 0);
+            using var receiver = new FileStream(new SafeFileHandle((IntPtr)master, true), FileAccess.ReadWrite, 1);
+            var port = new SerialPort(Marshal.PtrToStringAnsi(ptsname(master)), 115200, Parity.None, 8, StopBits.One) { ReadTimeout = 1000 };
+            port.Open();
+            var cm = Cm();
+            var device = new DeviceModel(port, null, cm);
+            Write(receiver, "hand=L,channel=1\r\n");
+            WaitFor(() => device.Channel == 1);
+
+            // A dialog locks the port and reads one line; the next one waits in SerialPort's buffer.
+            device.isLock = true;
+            Write(receiver, "channel=2\r\nchannel=3\r\n");
+            Thread.Sleep(200);
+            Assert.Equal("channel=2\r", device.serialPort.ReadLine());
+            device.isLock = false;
+            WaitFor(() => device.Channel == 3);
+            Assert.Equal(3, device.Channel);
+
+            Thread.Sleep(1500);
+            Write(receiver, "channel=4\r\n");
+            WaitFor(() => device.Channel == 4);
+            Assert.Equal(4, device.Channel);
+            device.Close();
         }
 
         [Fact]

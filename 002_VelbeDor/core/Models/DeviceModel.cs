@@ -43,7 +43,7 @@ namespace VelbeDor.Models
         {
         }
 
-        private DeviceModel(SerialPort port, Stream stream, CalibrationManager calibrationManager)
+        internal DeviceModel(SerialPort port, Stream stream, CalibrationManager calibrationManager)
         {
             serialPort = port;
             _stream = stream ?? port.BaseStream;
@@ -78,7 +78,17 @@ namespace VelbeDor.Models
             }
         }
 
-        internal void Close() => _stream.Dispose();
+        internal void Close()
+        {
+            try
+            {
+                _stream.Dispose();
+            }
+            catch (Exception)
+            {
+                // A port whose device is gone can throw here; its handle is closed all the same.
+            }
+        }
 
         private void ReadLoop()
         {
@@ -95,7 +105,13 @@ namespace VelbeDor.Models
                         Thread.Sleep(20);
                         continue;
                     }
-                    n = _stream.Read(buffer, 0, buffer.Length);
+                    // A port is read through SerialPort, which first gives the bytes a dialog's ReadLine left in its buffer.
+                    n = serialPort != null ? serialPort.Read(buffer, 0, buffer.Length) : _stream.Read(buffer, 0, buffer.Length);
+                }
+                catch (TimeoutException)
+                {
+                    // A quiet second is not a lost port.
+                    continue;
                 }
                 catch (Exception)
                 {

@@ -55,7 +55,7 @@ namespace VelbeDor.Services
                 _devices[(int)hand]?.Pc2Mcu_SendVibration(mode, strength, duration);
         }
 
-        /// <summary>Drops closed receivers and tries each serial port not yet known.</summary>
+        /// <summary>Drops closed receivers, closing their ports, and tries each serial port not yet known.</summary>
         private void Scan()
         {
             lock (_devices)
@@ -63,7 +63,11 @@ namespace VelbeDor.Services
                 for (int i = 0; i < _devices.Length; i++)
                 {
                     if (_devices[i] != null && _devices[i].IsClosed)
+                    {
+                        // Closed, so the port can be opened again.
+                        _devices[i].Close();
                         _devices[i] = null;
+                    }
                 }
                 string[] ports = SerialPort.GetPortNames();
                 _notReceivers.IntersectWith(ports);
