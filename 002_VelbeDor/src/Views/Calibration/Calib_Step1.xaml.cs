@@ -26,6 +26,11 @@ namespace VelbeDor.Calibration
         /// </summary>
         private static double standby;
         private static double progress;
+        /// <summary>
+        /// Set by the first UI callback that sees the hold complete, so callbacks still queued
+        /// behind it navigate and play the prompt only once.
+        /// </summary>
+        private bool navigated;
 
         private CalibrationManager _CalibrationManager;    
       
@@ -90,8 +95,9 @@ namespace VelbeDor.Calibration
                 {
                     this.BottomMsg.Text = this.FindResource("Calib_Keep").ToString();
                     this.CircleProgressBar.CurrentValue = progress;
-                    if (progress >= 1)
+                    if (progress >= 1 && !navigated)
                     {
+                        navigated = true;
                         navService.Navigate(new Uri("/Views/Calibration/Calib_Step2.xaml", UriKind.Relative));
                         SoundPlayer player = new SoundPlayer();
                         switch (OSCManager.LanguageIndex)
@@ -122,9 +128,15 @@ namespace VelbeDor.Calibration
         }
         private void Exit(object sender, RoutedEventArgs e)
         {
-            // The timer is stopped first, so no further tick sets the status back to Cancel after
-            // it is restored below.
-            timer.Dispose();
+            // The timer is stopped first, and a tick already running is waited for, so no tick
+            // sets the status back to Cancel after it is restored below.
+            using (ManualResetEvent stopped = new ManualResetEvent(false))
+            {
+                if (timer.Dispose(stopped))
+                {
+                    stopped.WaitOne();
+                }
+            }
             ((MainWindow)System.Windows.Application.Current.MainWindow).isCalibrated = false;
             NavigationWindow navigationWindow = (NavigationWindow)this.Parent;
             if (_CalibrationManager.GetLastCalibrationStatus() == ECalibrationStatus.Calibrated) 

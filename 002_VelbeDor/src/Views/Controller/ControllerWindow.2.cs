@@ -82,13 +82,13 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[11] = value;
 
+            // Index 4 is the custom entry, so any nudge moves the selection away from the preset
+            // it started from. It is selected before saving, so the custom values are stored.
+            PlanSelection.SelectedIndex = 4;
+
             // Save reparses every box, not only this one, so values typed into other boxes are
             // committed as well.
             Save();
-
-            // Index 4 is the custom entry, so any nudge moves the selection away from the preset
-            // it started from.
-            PlanSelection.SelectedIndex = 4;
         }
     }
 
@@ -137,9 +137,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[11] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -195,9 +195,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[0] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -246,9 +246,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[0] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -297,9 +297,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[1] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -348,9 +348,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[1] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -399,9 +399,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[2] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -450,9 +450,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[2] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -501,9 +501,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[3] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -552,9 +552,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[3] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -603,9 +603,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[4] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -654,9 +654,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[4] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -705,9 +705,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[5] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 
@@ -756,9 +756,9 @@ public partial class ControllerWindow
             // 保存數據到 Custom
             Custom[5] = value;
 
-            Save();
-
             PlanSelection.SelectedIndex = 4;
+
+            Save();
         }
     }
 

@@ -329,7 +329,7 @@ namespace VelbeDor.Views.Controller
         private void CheckVersion_Click(object sender, RoutedEventArgs e)
         {
             AutoUpdater.DownloadPath = Environment.CurrentDirectory;
-            AutoUpdater.Start("http://" + ServiceCollectionExtensions.IP + "/lorritra/get_autoupdater_xml");
+            AutoUpdater.Start("https://" + ServiceCollectionExtensions.IP + "/lorritra/get_autoupdater_xml");
             AutoUpdater.ReportErrors = true;
         }
 
@@ -344,11 +344,17 @@ namespace VelbeDor.Views.Controller
                     {
                         case "VMC_IP":
                         case "VMC_Port":
-                            VMC_Checked(null, null);
+                            if (VMC_Check.IsChecked == true)
+                            {
+                                VMC_Checked(null, null);
+                            }
                             break;
                         case "OSC_IP":
                         case "OSC_Port":
-                            OSC_Checked(null, null);
+                            if (OSC_Check.IsChecked == true)
+                            {
+                                OSC_Checked(null, null);
+                            }
                             break;
                     }
                 }
@@ -560,9 +566,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat += 0.01f;
                 LXPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[6] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -596,9 +602,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat -= 0.01f;
                 LXPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[6] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -632,9 +638,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat += 0.01f;
                 LYPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[7] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -668,9 +674,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat -= 0.01f;
                 LYPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[7] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -704,9 +710,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat += 0.01f;
                 LZPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[8] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -740,9 +746,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat -= 0.01f;
                 LZPos.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[8] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -776,9 +782,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat += 1.0f;
                 LXDeg.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[9] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -812,9 +818,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat -= 1.0f;
                 LXDeg.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[9] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
         private void OnLYDeg_Max(object sender, RoutedEventArgs e)
@@ -847,9 +853,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat += 1.0f;
                 LYDeg.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[10] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
 
@@ -883,9 +889,9 @@ namespace VelbeDor.Views.Controller
                 tempFloat -= 1.0f;
                 LYDeg.Text = tempFloat.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 Custom[10] = tempFloat;
-                Save();
-
                 PlanSelection.SelectedIndex = 4;
+
+                Save();
             }
         }
     }

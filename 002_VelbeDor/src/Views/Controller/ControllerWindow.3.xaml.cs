@@ -322,6 +322,9 @@ namespace VelbeDor.Views.Controller {
             // Channels are 1-based on the device, so SelectedIndex 0 sends channel 1. The stop
             // command and the 50 ms pause come first, and the pause blocks the UI thread.
             _deviceModels[(short)Part.RightArm]?.Pc2Mcu_SetChannel((short)(ChannelSelection_Right.SelectedIndex+1));
+            // Without a right receiver there is nothing to lock or wait for.
+            if (_deviceModels[(short)Part.RightArm] == null)
+                return;
             _deviceModels[(short)Part.RightArm].isLock = true;
 
             if (this._ChannelChangeWindow == null && !_ChannelSettingWindow._isPairing)
@@ -329,7 +332,7 @@ namespace VelbeDor.Views.Controller {
                 _ChannelChangeWindow = new ChannelChangeWindow();
             }
 
-            this._ChannelChangeWindow.ShowWithMask(this, _deviceModels[1]);
+            this._ChannelChangeWindow?.ShowWithMask(this, _deviceModels[1]);
         }
 
         private void ComboBox_LeftChannelSelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -351,6 +354,8 @@ namespace VelbeDor.Views.Controller {
             _deviceModels[(short)Part.LeftArm]?.Pc2Mcu_StopReceive(1);
             Thread.Sleep(50);
             _deviceModels[(short)Part.LeftArm]?.Pc2Mcu_SetChannel((short)(ChannelSelection_Left.SelectedIndex+1));
+            if (_deviceModels[(short)Part.LeftArm] == null)
+                return;
             _deviceModels[(short)Part.LeftArm].isLock = true;
             // While the channel setting window is active, the channel is still sent, but no change
             // dialog opens.

@@ -32,8 +32,9 @@ namespace VelbeDor.Views.Controller
         /// </summary>
         private async Task CheckDeviceVersionsAsync()
         {
-            // The empty catch swallows every exception. A failure at any step leaves the panels as
-            // far as they got, and the returned task still completes normally.
+            // A glove whose read fails is skipped by its own catch. The empty catch below swallows
+            // any other exception, leaves the panels as far as they got, and the returned task
+            // still completes normally.
             try
             {
                 UpdateDeviceButtons(false);
@@ -89,156 +90,162 @@ namespace VelbeDor.Views.Controller
                 }
                 for (int i = 0; i < deviceList.Length; i++)
                 {
-                    string deviceName = deviceList[i];
-                    int bracketLeftIndex = deviceName.IndexOf('(');
-                    int bracketRightIndex = deviceName.IndexOf(')');
-                    // The port name is the text between the first '(' and the first ')'. For
-                    // example, "USB Serial Device (COM5)" gives "COM5". The same string is the key
-                    // into GlovePort.
-                    string portName = deviceName.Substring(
-                        bracketLeftIndex + 1,
-                        bracketRightIndex - bracketLeftIndex - 1
-                    );
+                    try
+                    {
+                        string deviceName = deviceList[i];
+                        int bracketLeftIndex = deviceName.IndexOf('(');
+                        int bracketRightIndex = deviceName.IndexOf(')');
+                        // The port name is the text between the first '(' and the first ')'. For
+                        // example, "USB Serial Device (COM5)" gives "COM5". The same string is the key
+                        // into GlovePort.
+                        string portName = deviceName.Substring(
+                            bracketLeftIndex + 1,
+                            bracketRightIndex - bracketLeftIndex - 1
+                        );
 
-                    // A port is created once per name and kept in GlovePort, left open across
-                    // passes. Later calls reuse that instance with these settings: 115200 baud,
-                    // 8N1, CRLF lines, 5 s read timeout.
-                    if (!GlovePort.ContainsKey(portName))
-                    {
-                        SerialPort port = new SerialPort(portName)
+                        // A port is created once per name and kept in GlovePort, left open across
+                        // passes. Later calls reuse that instance with these settings: 115200 baud,
+                        // 8N1, CRLF lines, 5 s read timeout.
+                        if (!GlovePort.ContainsKey(portName))
                         {
-                            BaudRate = 115200,
-                            Parity = Parity.None,
-                            StopBits = StopBits.One,
-                            DataBits = 8,
-                            NewLine = "\r\n",
-                            DtrEnable = true,
-                            ReadTimeout = 5000
-                        };
-                        GlovePort.Add(portName, port);
-                    }
-
-                    // Open only when closed, since opening an already open SerialPort throws.
-                    if (!GlovePort[portName].IsOpen)
-                    {
-                        GlovePort[portName].Open();
-                    }
-                    // 发送固件信息命令
-                    GlovePort[portName].Write(new byte[] { 0x44, 0x59, 0x04, 0xFF }, 0, 4);
-                    // The reply is read as three CRLF-terminated lines. The first carries channel
-                    // and serial, the second is read only to discard it, and the third carries the
-                    // version. Each ReadLine waits up to the 5000 ms ReadTimeout, and a timeout
-                    // throws into the outer catch, which ends the whole pass.
-                    string receiveBytesData = GlovePort[portName].ReadLine();
-                    GlovePort[portName].ReadLine(); 
-                    string receiveBytesData2 = GlovePort[portName].ReadLine();
-                    // A first line without "channel" skips this device and leaves its panel as it
-                    // was set above.
-                    if (receiveBytesData != null && receiveBytesData.Contains("channel"))
-                    {
-                        string[] splits = receiveBytesData.Split(',');
-                        string channel = splits[0].Split('=')[1];
-                        // Fields are comma-separated "key=value" pairs. The channel is the value
-                        // of the first field. The serial is the value of the third field when it
-                        // contains "DevS", otherwise the value of the fourth.
-                        string snSplits = splits[2].Contains("DevS") ? splits[2].Split('=')[1] : splits[3].Split('=')[1];
-                        // The short name is "UDST" plus the five characters that end one before
-                        // the last character of the serial. For example, serial "DS000123L9" gives
-                        // "UDST0123L". The final character of that slice decides the side below.
-                        string deviceNumber = "UDST" + snSplits.Substring(snSplits.Length - 6, 5);
-                        // When the third line lacks "Version", firmware stays empty.
-                        // firmware.Split('V') then has one element, and indexing [1] throws into
-                        // the outer catch.
-                        string firmware = "";
-                        if (receiveBytesData2 != null && receiveBytesData2.Contains("Version"))
-                        {
-                            // The version is the first comma field after its colon. For example,
-                            // "Version:V1.2.3,…" gives "V1.2.3", and the later split on 'V' leaves
-                            // "1.2.3".
-                            firmware = receiveBytesData2.Split(',')[0].Split(':')[1];
+                            SerialPort port = new SerialPort(portName)
+                            {
+                                BaudRate = 115200,
+                                Parity = Parity.None,
+                                StopBits = StopBits.One,
+                                DataBits = 8,
+                                NewLine = "\r\n",
+                                DtrEnable = true,
+                                ReadTimeout = 5000
+                            };
+                            GlovePort.Add(portName, port);
                         }
 
-                        // Only a trailing 'L' marks the left glove. Every other character,
-                        // including a digit, sends the device to panel 4 and Glove_Port_Name_R.
-                        bool isLeft = deviceNumber.Last() == 'L';
-                        if (isLeft)
+                        // Open only when closed, since opening an already open SerialPort throws.
+                        if (!GlovePort[portName].IsOpen)
                         {
-                            Glove_Port_Name_L = portName;
-                            // short.Parse throws on a non-numeric channel, which also ends the
-                            // pass through the outer catch.
-                            Glove_Channel_1 = short.Parse(channel);
-                            this.Text_Name_2.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
-                            this.Text_SN_2.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
-                            this.Text_FirmwareVersion_2.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
-                            this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
-                            this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_Checking")}";
-                            this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#F2C55C") as Brush;
-                            Btn_Update_2.IsEnabled = false;
-
-                            this.Text_Status_2.Text = $"{this.FindResource("FirmwareUpdate_Connected")}";
-                            this.Text_Status_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                            this.Image_Status_2.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
-                            Version version;
-                            // The parse result is not checked here. On failure version is null,
-                            // null >= 0 is false, and the left glove is shown as updatable. The
-                            // right glove below stops at "checking" instead.
-                            Version.TryParse(firmware.Split('V')[1], out version);
-                            if (version?.CompareTo(targetVersion_Left) >= 0)
+                            GlovePort[portName].Open();
+                        }
+                        // 发送固件信息命令
+                        GlovePort[portName].Write(new byte[] { 0x44, 0x59, 0x04, 0xFF }, 0, 4);
+                        // The reply is read as three CRLF-terminated lines. The first carries channel
+                        // and serial, the second is read only to discard it, and the third carries the
+                        // version. Each ReadLine waits up to the 5000 ms ReadTimeout, and a timeout
+                        // throws into this glove's catch, which moves on to the next device.
+                        string receiveBytesData = GlovePort[portName].ReadLine();
+                        GlovePort[portName].ReadLine(); 
+                        string receiveBytesData2 = GlovePort[portName].ReadLine();
+                        // A first line without "channel" skips this device and leaves its panel as it
+                        // was set above.
+                        if (receiveBytesData != null && receiveBytesData.Contains("channel"))
+                        {
+                            string[] splits = receiveBytesData.Split(',');
+                            string channel = splits[0].Split('=')[1];
+                            // Fields are comma-separated "key=value" pairs. The channel is the value
+                            // of the first field. The serial is the value of the third field when it
+                            // contains "DevS", otherwise the value of the fourth.
+                            string snSplits = splits[2].Contains("DevS") ? splits[2].Split('=')[1] : splits[3].Split('=')[1];
+                            // The short name is "UDST" plus the five characters that end one before
+                            // the last character of the serial. For example, serial "DS000123L9" gives
+                            // "UDST0123L". The final character of that slice decides the side below.
+                            string deviceNumber = "UDST" + snSplits.Substring(snSplits.Length - 6, 5);
+                            // When the third line lacks "Version", firmware stays empty, and the
+                            // version below does not parse.
+                            string firmware = "";
+                            if (receiveBytesData2 != null && receiveBytesData2.Contains("Version"))
                             {
+                                // The version is the first comma field after its colon. For example,
+                                // "Version:V1.2.3,…" gives "V1.2.3", and the later split on 'V' leaves
+                                // "1.2.3".
+                                firmware = receiveBytesData2.Split(',')[0].Split(':')[1];
+                            }
+
+                            // Only a trailing 'L' marks the left glove. Every other character,
+                            // including a digit, sends the device to panel 4 and Glove_Port_Name_R.
+                            bool isLeft = deviceNumber.Last() == 'L';
+                            if (isLeft)
+                            {
+                                Glove_Port_Name_L = portName;
+                                // short.Parse throws on a non-numeric channel, which also skips
+                                // this glove through its catch.
+                                Glove_Channel_1 = short.Parse(channel);
+                                this.Text_Name_2.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
+                                this.Text_SN_2.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
+                                this.Text_FirmwareVersion_2.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
+                                this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
+                                this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_Checking")}";
+                                this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#F2C55C") as Brush;
                                 Btn_Update_2.IsEnabled = false;
-                                this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
-                                this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                                this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_LatestVersion")}";
+
+                                this.Text_Status_2.Text = $"{this.FindResource("FirmwareUpdate_Connected")}";
+                                this.Text_Status_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                this.Image_Status_2.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
+                                Version version;
+                                // On failure version is null and, as for the right glove below, the
+                                // panel stays at "checking" with Btn_Update_2 disabled.
+                                Version.TryParse(firmware.Split('V').ElementAtOrDefault(1), out version);
+                                if (version?.CompareTo(targetVersion_Left) >= 0)
+                                {
+                                    Btn_Update_2.IsEnabled = false;
+                                    this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
+                                    this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                    this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_LatestVersion")}";
+                                }
+                                else if (version != null)
+                                {
+                                    this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
+                                    this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                    this.Text_CheckUpdate_2.Text = $"{this.FindResource("FirmwareUpdate_CanUpdate")}";
+                                    Btn_Update_2.IsEnabled = true;
+                                    Btn_Update_2.Visibility = Visibility.Visible;
+                                }
                             }
                             else
                             {
-                                this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
-                                this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                                this.Text_CheckUpdate_2.Text = $"{this.FindResource("FirmwareUpdate_CanUpdate")}";
-                                Btn_Update_2.IsEnabled = true;
-                                Btn_Update_2.Visibility = Visibility.Visible;
-                            }
-                        }
-                        else
-                        {
-                            Glove_Port_Name_R = portName;
-                            Glove_Channel_2 = short.Parse(channel);
-                            this.Text_Name_4.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
-                            this.Text_SN_4.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
-                            this.Text_FirmwareVersion_4.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
-                            this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
-                            this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#F2C55C") as Brush;
-                            this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_Checking")}";
-                            Btn_Update_4.IsEnabled = false;
-
-                            this.Text_Status_4.Text = $"{this.FindResource("FirmwareUpdate_Connected")}";
-                            this.Text_Status_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                            this.Image_Status_4.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
-
-                            // On an unparsable version the right panel keeps the yellow "checking"
-                            // text and Btn_Update_4 stays disabled. continue then moves on to the
-                            // next device.
-                            if (!Version.TryParse(firmware.Split('V')[1], out Version version))
-                            {
-                                Debug.WriteLine($"[UI-Right] 3.2.1.1 version parse failed: {firmware}");
-                                continue;
-                            }
-                            if (version.CompareTo(targetVersion_Right) >= 0)
-                            {
+                                Glove_Port_Name_R = portName;
+                                Glove_Channel_2 = short.Parse(channel);
+                                this.Text_Name_4.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
+                                this.Text_SN_4.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
+                                this.Text_FirmwareVersion_4.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
+                                this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
+                                this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#F2C55C") as Brush;
+                                this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_Checking")}";
                                 Btn_Update_4.IsEnabled = false;
-                                this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
-                                this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                                this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_LatestVersion")}";
-                            }
-                            else
-                            {
-                                this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
-                                this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
-                                this.Text_CheckUpdate_4.Text = $"{this.FindResource("FirmwareUpdate_CanUpdate")}";
-                                Btn_Update_4.IsEnabled = true;
-                                Btn_Update_4.Visibility = Visibility.Visible;
+
+                                this.Text_Status_4.Text = $"{this.FindResource("FirmwareUpdate_Connected")}";
+                                this.Text_Status_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                this.Image_Status_4.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
+
+                                // On an unparsable version the right panel keeps the yellow "checking"
+                                // text and Btn_Update_4 stays disabled. continue then moves on to the
+                                // next device.
+                                if (!Version.TryParse(firmware.Split('V').ElementAtOrDefault(1), out Version version))
+                                {
+                                    Debug.WriteLine($"[UI-Right] 3.2.1.1 version parse failed: {firmware}");
+                                    continue;
+                                }
+                                if (version.CompareTo(targetVersion_Right) >= 0)
+                                {
+                                    Btn_Update_4.IsEnabled = false;
+                                    this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
+                                    this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                    this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_LatestVersion")}";
+                                }
+                                else
+                                {
+                                    this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
+                                    this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
+                                    this.Text_CheckUpdate_4.Text = $"{this.FindResource("FirmwareUpdate_CanUpdate")}";
+                                    Btn_Update_4.IsEnabled = true;
+                                    Btn_Update_4.Visibility = Visibility.Visible;
+                                }
                             }
                         }
+                    }
+                    catch (Exception)
+                    {
+                        // A glove that does not answer in time or answers in another form is skipped;
+                        // the other devices are still checked.
                     }
                 }
                 // Receivers are matched by position. Index 0 fills panel 1 with the left channel
@@ -324,7 +331,7 @@ namespace VelbeDor.Views.Controller
                                     this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
                                     this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_LatestVersion")}";
                                 }
-                                else
+                                else if (version1 != null)
                                 {
                                     this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
                                     this.Text_CheckUpdate_2.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
@@ -354,15 +361,13 @@ namespace VelbeDor.Views.Controller
                             {
                                 this.Image_LeftdBm.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/red-icon-12x12@1x.png") as ImageSource;
                             }
-                            // continue skips the rest of slot 0, so Btn_Match_1 below is not
-                            // enabled when the receiver version does not parse. The yellow
-                            // "checking" text and disabled Btn_Update_1 also stay.
+                            // When the receiver version does not parse, the yellow "checking" text
+                            // and disabled Btn_Update_1 stay, and Btn_Match_1 below is still enabled.
                             if (!Version.TryParse(_deviceModels[i].FirmwareVersion, out Version version2))
                             {
                                 Debug.WriteLine($"[UI-Right] 3.2.1.2 version parse failed: {_deviceModels[i].FirmwareVersion}");
-                                continue;
                             }
-                            if (version2?.CompareTo(targetVersion_Receiver) >= 0)
+                            else if (version2?.CompareTo(targetVersion_Receiver) >= 0)
                             {
                                 Btn_Update_1.IsEnabled = false;
                                 this.Text_CheckUpdate_1.Visibility = Visibility.Visible;
@@ -413,25 +418,20 @@ namespace VelbeDor.Views.Controller
                                 this.Image_Status_4.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
 
                                 this.Text_FirmwareVersion_4.Text = $"{this.FindResource("FirmwareUpdate_Version")}V{_deviceModels[i].FirmwareVersionGlove}";
-                                // Unlike slot 0, a glove version that does not parse ends slot 1
-                                // here. The signal icon and the receiver version check are left as
-                                // they were.
+                                // A glove version that does not parse leaves the glove panel as it
+                                // was; the signal icon and the receiver version check still run.
                                 var now = System.Version.TryParse(_deviceModels[i].FirmwareVersionGlove, out System.Version version);
-                                if (!now)
-                                {
-                                    continue;
-                                }
                                 // The right glove counts as current only if it also reaches 0.0.5.
                                 // Below that an update is offered even when targetVersion_Right is
                                 // lower.
-                                if (version.CompareTo(targetVersion_Right) >= 0 && version.CompareTo(new Version("0.0.5")) >= 0)
+                                if (now && version.CompareTo(targetVersion_Right) >= 0 && version.CompareTo(new Version("0.0.5")) >= 0)
                                 {
                                     Btn_Update_4.IsEnabled = false;
                                     this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
                                     this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
                                     this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_LatestVersion")}";
                                 }
-                                else
+                                else if (now)
                                 {
                                     this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
                                     this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;

@@ -144,7 +144,7 @@ namespace VelbeDor.Views.Controller
 
         /// <summary>
         /// Keeps StartValue below EndValue. A start thumb dragged onto or past the end thumb is set
-        /// one tick below it.
+        /// one tick below it, and the event reports the slider's value after that.
         /// </summary>
         private void SL_Bat1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -154,12 +154,12 @@ namespace VelbeDor.Views.Controller
             }
 
             ClipSlider();
-            StartValueChanged?.Invoke(this, e.NewValue);
+            StartValueChanged?.Invoke(this, SL_Bat1.Value);
         }
 
         /// <summary>
         /// Keeps EndValue above StartValue. An end thumb dragged onto or past the start thumb is
-        /// set one tick above it.
+        /// set one tick above it, and the event reports the slider's value after that.
         /// </summary>
         private void SL_Bat2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -169,7 +169,7 @@ namespace VelbeDor.Views.Controller
             }
 
             ClipSlider();
-            EndValueChanged?.Invoke(this, e.NewValue);
+            EndValueChanged?.Invoke(this, SL_Bat2.Value);
         }
     }
 }

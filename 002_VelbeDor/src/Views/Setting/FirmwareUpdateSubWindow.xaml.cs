@@ -62,7 +62,7 @@ namespace VelbeDor.Views.Setting
             bool ok;
             try
             {
-                byte[] firmware = await httpClient.GetByteArrayAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_{image}");
+                byte[] firmware = await httpClient.GetByteArrayAsync($"https://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_{image}");
                 List<byte[]> frames = UartProtocol.FirmwareFrames(firmware, target);
                 ok = await Task.Run(() => Send(port, frames, progress));
             }
