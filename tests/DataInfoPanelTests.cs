@@ -68,6 +68,7 @@ namespace VelbeDor.Tests
             _scene.Left.conthumb11 = 80;
             _scene.Left.conthumb22 = -12;
             _scene.Right.conthumb3 = 95;
+            _scene.Right.conmiddle11 = -15;
             _scene.RunFrames(1);
             Assert.Equal("-3°", Label("DataThumbL", 1));
             Assert.Equal(3.7f, Bar("DataThumbL", 0));
@@ -75,6 +76,8 @@ namespace VelbeDor.Tests
             Assert.Equal(new[] { 12f, 0f }, new[] { Bar("DataThumbL", 6), Bar("DataThumbL", 7) });
             Assert.Equal("95°", Label("DataThumbR", 1));
             Assert.Equal(80, Bar("DataThumbR", 0));
+            // The right hand fills the other slider of each spread pair than the left.
+            Assert.Equal(new[] { 0f, 15f }, new[] { Bar("DataMiddleR", 6), Bar("DataMiddleR", 7) });
         }
 
         [Theory]
@@ -88,7 +91,7 @@ namespace VelbeDor.Tests
             _scene.RunFrames(1);
             Assert.Equal(capture, _scene.BtnCapturePage.GetComponentInChildren<Text>().text);
             Assert.Equal(leftHand, _scene.DataInfoPage.transform.Find("EquipBar").GetChild(1).GetComponent<Text>().text);
-            Assert.Equal(thumb, _scene.DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>()[5].text);
+            Assert.Equal(thumb, _scene.DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>(true)[5].text);
         }
 
         [Fact]

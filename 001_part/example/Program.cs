@@ -43,7 +43,7 @@ scene.RunFrames(1);
 Console.WriteLine($"Buttons: {Label(scene.BtnCapturePage)} / {Label(scene.BtnDataPage)}");
 var equip = scene.DataInfoPage.transform.Find("EquipBar");
 Console.WriteLine($"Hands: {equip.GetChild(1).GetComponent<Text>().text} / {equip.GetChild(3).GetComponent<Text>().text}");
-Console.WriteLine("Header: " + string.Join(", ", scene.DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>().Select(t => t.text)));
+Console.WriteLine("Header: " + string.Join(", ", scene.DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>(true).Select(t => t.text)));
 foreach (var row in Scene.Rows)
 {
     var cells = Enumerable.Range(0, 12).Select(c =>

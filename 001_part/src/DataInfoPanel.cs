@@ -187,8 +187,9 @@ public class DataInfoPanel : BasePanel
         InitSliders();
         InitTexts();
         // Needs at least 10 Text components under HeaderBar, or the loop below throws. Their order
-        // must match the ten entries of FingerEngName and FingerJPNName.
-        FingerDescription = DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>();
+        // must match the ten entries of FingerEngName and FingerJPNName. DataInfoPage was just
+        // deactivated, so inactive children are included.
+        FingerDescription = DataInfoPage.transform.Find("HeaderBar").GetComponentsInChildren<Text>(true);
         // Saves the labels as authored in the scene before Update first writes over them. Update
         // copies these back when language 0 is selected, so this must run in OnEnter and not after
         // the first Update.
@@ -807,13 +808,13 @@ public class DataInfoPanel : BasePanel
         AngelsMiddleR1.value = Math.Abs(handControllers[1].conmiddle1);
         if (handControllers[1].conmiddle11 <= 0)
         {
-            AngelsMiddleR11[0].value = Math.Abs(handControllers[1].conmiddle11);
-            AngelsMiddleR11[1].value = 0;
+            AngelsMiddleR11[1].value = Math.Abs(handControllers[1].conmiddle11);
+            AngelsMiddleR11[0].value = 0;
         }
         else
         {
-            AngelsMiddleR11[1].value = Math.Abs(handControllers[1].conmiddle11);
-            AngelsMiddleR11[0].value = 0;
+            AngelsMiddleR11[0].value = Math.Abs(handControllers[1].conmiddle11);
+            AngelsMiddleR11[1].value = 0;
         }
 
         AngelsMiddleR12[1].value = 0;

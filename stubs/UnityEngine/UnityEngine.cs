@@ -49,11 +49,14 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>This object's and its descendants' components, depth first.</summary>
-        public T[] GetComponentsInChildren<T>() where T : class
+        /// <summary>
+        /// This object's and its descendants' components, depth first; those on objects inactive in
+        /// the hierarchy only when <paramref name="includeInactive"/> is set.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
         {
             var found = new List<T>();
-            Collect(transform, found);
+            Collect(transform, found, includeInactive);
             return found.ToArray();
         }
 
@@ -63,12 +66,13 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        private static void Collect<T>(Transform t, List<T> found) where T : class
+        private static void Collect<T>(Transform t, List<T> found, bool includeInactive) where T : class
         {
+            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             foreach (var c in t.gameObject.Components)
                 if (c is T x) found.Add(x);
             foreach (var child in t.Children)
-                Collect(child, found);
+                Collect(child, found, includeInactive);
         }
     }
 
