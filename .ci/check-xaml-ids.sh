@@ -3,12 +3,12 @@
 # the markup compiler's own copy (obj/**) must have the same connection ids, element types,
 # field names and event handlers in its Connect switches. Run after the build.
 set -eu
-src=$(cd "$(dirname "$0")/../002_VelbeDor/src" && pwd)
+src=$(cd "$(dirname "$0")/../VelbeDor/src" && pwd)
 committed=$src/Views/Controller/ControllerWindow.g.cs
 # the newest copies the markup compiler wrote (any configuration)
 newest() { find "$src/obj" -path "*/Views/Controller/$1" -printf '%T@ %p\n' 2>/dev/null | sort -n | tail -n 1 | cut -d' ' -f2-; }
 generated=$(newest ControllerWindow.g.cs)
-[ -n "$generated" ] && [ -n "$(newest ControllerWindow.baml)" ] || { echo "check-xaml-ids: build 002_VelbeDor/src first"; exit 1; }
+[ -n "$generated" ] && [ -n "$(newest ControllerWindow.baml)" ] || { echo "check-xaml-ids: build VelbeDor/src first"; exit 1; }
 
 # One line per case: connector|id|type|field| event:handler ...; a statement of another form
 # is kept as "?text", so it shows up as a difference unless both sides have it.
