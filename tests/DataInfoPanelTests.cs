@@ -13,7 +13,7 @@ namespace VelbeDor.Tests
     {
     }
 
-    /// <summary>Jobs E1-E6: DataInfoPanel in the example's scene, opened by the panel stack, run by the frame loop.</summary>
+    /// <summary>DataInfoPanel in the example's scene, opened by the panel stack, run by the frame loop.</summary>
     [Collection("Engine part")]
     public class DataInfoPanelTests
     {
@@ -31,7 +31,7 @@ namespace VelbeDor.Tests
         private float Bar(string row, int child) => _scene.Cell(row, child).GetComponent<Slider>().value;
 
         [Fact]
-        public void E1_OpensOnCaptureViewWithBothHands()
+        public void OpensOnCaptureViewWithBothHands()
         {
             _scene.Left.conindex3 = 10;
             _scene.Right.conindex3 = 20;
@@ -42,7 +42,7 @@ namespace VelbeDor.Tests
         }
 
         [Fact]
-        public void E2_DataViewOpensOnlyWhenCalibrated()
+        public void DataViewOpensOnlyWhenCalibrated()
         {
             _scene.RunFrames(1);
             _cm.SetCalibrationStatus(ECalibrationStatus.Ready);
@@ -62,7 +62,7 @@ namespace VelbeDor.Tests
         }
 
         [Fact]
-        public void E3_AnglesShowAsWholeDegreesAndSliderFills()
+        public void AnglesShowAsWholeDegreesAndSliderFills()
         {
             _scene.Left.conthumb3 = -3.7f;
             _scene.Left.conthumb11 = 80;
@@ -84,7 +84,7 @@ namespace VelbeDor.Tests
         [InlineData("0", "捕捉", "左手", "拇指")]
         [InlineData("1", "Hand", "Left Hand", "Thumb")]
         [InlineData("2", "トラッキング", "左手", "親指")]
-        public void E4_LabelsFollowLanguage(string language, string capture, string leftHand, string thumb)
+        public void LabelsFollowLanguage(string language, string capture, string leftHand, string thumb)
         {
             _scene.RunFrames(1);
             OSCManager.LanguageIndex = language;
@@ -95,7 +95,7 @@ namespace VelbeDor.Tests
         }
 
         [Fact]
-        public void E5_HandControllersFetchedAgainAboutOnceASecond()
+        public void HandControllersFetchedAgainAboutOnceASecond()
         {
             var other = new Scene();
             other.Left.conindex3 = 42;
@@ -108,7 +108,7 @@ namespace VelbeDor.Tests
         }
 
         [Fact]
-        public void E6_ClosingRemovesClickHandlers()
+        public void ClosingRemovesClickHandlers()
         {
             _scene.RunFrames(1);
             _cm.SetCalibrationStatus(ECalibrationStatus.Calibrated);

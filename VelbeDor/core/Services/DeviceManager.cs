@@ -32,7 +32,7 @@ namespace VelbeDor.Services
         public string[] GetGloveNames()
         {
             Scan();
-            return HardwareInfo.GetHarewareInfo(HardwareInfo.HardwareEnum.Win32_PnPEntity, "Name", "USB")
+            return HardwareInfo.GetHardwareInfo(HardwareInfo.HardwareEnum.Win32_PnPEntity, "Name", "USB")
                 .Where(name => name.Contains("(COM") && !_devices.Any(d => d?.serialPort != null && name.Contains("(" + d.serialPort.PortName + ")")))
                 .ToArray();
         }

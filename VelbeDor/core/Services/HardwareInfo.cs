@@ -80,7 +80,7 @@ namespace VelbeDor.Services
         /// Returns the propKey value of every device in the WMI class whose DeviceID contains PID_VID,
         /// leaving out composite-device entries. Returns an empty array when nothing matches.
         /// </summary>
-        public static string[] GetHarewareInfo(HardwareEnum hardType, string propKey, string PID_VID)
+        public static string[] GetHardwareInfo(HardwareEnum hardType, string propKey, string PID_VID)
         {
             List<string> list = new List<string>();
             // Trying to add all devices that contains PID and VID to list;

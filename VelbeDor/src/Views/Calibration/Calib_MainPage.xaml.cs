@@ -17,14 +17,14 @@ namespace VelbeDor.Calibration
         public Calib_MainPage()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(Sign_Loaded);
+            this.Loaded += new RoutedEventHandler(Page_Loaded);
         }
         
         /// <summary>
         /// navService is set only after Loaded. ButtonCalibration_Click is public and is also
         /// called from CalibrationWindow, so it must not run before this page has loaded.
         /// </summary>
-        void Sign_Loaded(object sender, RoutedEventArgs e)
+        void Page_Loaded(object sender, RoutedEventArgs e)
         {
             navService = NavigationService.GetNavigationService(this);
         }

@@ -47,9 +47,9 @@ namespace VelbeDor.Calibration
             // Fires every 16 ms, starting at once, on a thread-pool thread. That is why all UI
             // updates below go through the Dispatcher.
             timer = new Timer(new TimerCallback(StartProgressCountDown), null, 0, 16);
-            this.Loaded += new RoutedEventHandler(Sign_Loaded);
+            this.Loaded += new RoutedEventHandler(Page_Loaded);
         }
-        void Sign_Loaded(object sender, RoutedEventArgs e)
+        void Page_Loaded(object sender, RoutedEventArgs e)
         {
             navService = NavigationService.GetNavigationService(this);
         }

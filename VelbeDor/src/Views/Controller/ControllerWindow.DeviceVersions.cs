@@ -132,32 +132,32 @@ namespace VelbeDor.Views.Controller
                         // and serial, the second is read only to discard it, and the third carries the
                         // version. Each ReadLine waits up to the 5000 ms ReadTimeout, and a timeout
                         // throws into this glove's catch, which moves on to the next device.
-                        string receiveBytesData = GlovePort[portName].ReadLine();
+                        string infoLine = GlovePort[portName].ReadLine();
                         GlovePort[portName].ReadLine(); 
-                        string receiveBytesData2 = GlovePort[portName].ReadLine();
+                        string versionLine = GlovePort[portName].ReadLine();
                         // A first line without "channel" skips this device and leaves its panel as it
                         // was set above.
-                        if (receiveBytesData != null && receiveBytesData.Contains("channel"))
+                        if (infoLine != null && infoLine.Contains("channel"))
                         {
-                            string[] splits = receiveBytesData.Split(',');
+                            string[] splits = infoLine.Split(',');
                             string channel = splits[0].Split('=')[1];
                             // Fields are comma-separated "key=value" pairs. The channel is the value
                             // of the first field. The serial is the value of the third field when it
                             // contains "DevS", otherwise the value of the fourth.
-                            string snSplits = splits[2].Contains("DevS") ? splits[2].Split('=')[1] : splits[3].Split('=')[1];
+                            string serialNumber = splits[2].Contains("DevS") ? splits[2].Split('=')[1] : splits[3].Split('=')[1];
                             // The short name is "UDST" plus the five characters that end one before
                             // the last character of the serial. For example, serial "DS000123L9" gives
                             // "UDST0123L". The final character of that slice decides the side below.
-                            string deviceNumber = "UDST" + snSplits.Substring(snSplits.Length - 6, 5);
+                            string deviceNumber = "UDST" + serialNumber.Substring(serialNumber.Length - 6, 5);
                             // When the third line lacks "Version", firmware stays empty, and the
                             // version below does not parse.
                             string firmware = "";
-                            if (receiveBytesData2 != null && receiveBytesData2.Contains("Version"))
+                            if (versionLine != null && versionLine.Contains("Version"))
                             {
                                 // The version is the first comma field after its colon. For example,
                                 // "Version:V1.2.3,…" gives "V1.2.3", and the later split on 'V' leaves
                                 // "1.2.3".
-                                firmware = receiveBytesData2.Split(',')[0].Split(':')[1];
+                                firmware = versionLine.Split(',')[0].Split(':')[1];
                             }
 
                             // Only a trailing 'L' marks the left glove. Every other character,
@@ -168,9 +168,9 @@ namespace VelbeDor.Views.Controller
                                 Glove_Port_Name_L = portName;
                                 // short.Parse throws on a non-numeric channel, which also skips
                                 // this glove through its catch.
-                                Glove_Channel_1 = short.Parse(channel);
+                                Glove_Channel_L = short.Parse(channel);
                                 this.Text_Name_2.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
-                                this.Text_SN_2.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
+                                this.Text_SN_2.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{serialNumber}";
                                 this.Text_FirmwareVersion_2.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
                                 this.Text_CheckUpdate_2.Visibility = Visibility.Visible;
                                 this.Text_CheckUpdate_2.Text = $"{this.FindResource("Setting_Checking")}";
@@ -203,9 +203,9 @@ namespace VelbeDor.Views.Controller
                             else
                             {
                                 Glove_Port_Name_R = portName;
-                                Glove_Channel_2 = short.Parse(channel);
+                                Glove_Channel_R = short.Parse(channel);
                                 this.Text_Name_4.Text = $"{this.FindResource("FirmwareUpdate_VRName")}{deviceNumber}";
-                                this.Text_SN_4.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{snSplits}";
+                                this.Text_SN_4.Text = $"{this.FindResource("FirmwareUpdate_SerialNum")}{serialNumber}";
                                 this.Text_FirmwareVersion_4.Text = $"{this.FindResource("FirmwareUpdate_Version")}{firmware}";
                                 this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
                                 this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#F2C55C") as Brush;
@@ -221,7 +221,7 @@ namespace VelbeDor.Views.Controller
                                 // next device.
                                 if (!Version.TryParse(firmware.Split('V').ElementAtOrDefault(1), out Version version))
                                 {
-                                    Debug.WriteLine($"[UI-Right] 3.2.1.1 version parse failed: {firmware}");
+                                    Debug.WriteLine($"[UI-Right] version parse failed: {firmware}");
                                     continue;
                                 }
                                 if (version.CompareTo(targetVersion_Right) >= 0)
@@ -311,7 +311,7 @@ namespace VelbeDor.Views.Controller
                             // FirmwareVersionGlove is not "99.99.99". This loop runs after the
                             // serial loop, so these values overwrite what the wired reading wrote
                             // to panel 2 in the same call.
-                            if (_deviceModels[i].HandConnectStatus >= HandConnectStatus.Unknown && _deviceModels[i].FirmwareVersionGlove != "99.99.99")
+                            if (_deviceModels[i].HandConnectStatus >= HandConnectStatus.Unknown && _deviceModels[i].FirmwareVersionGlove != NoGlove)
                             {
                                 this.Text_dBm_Value_1.Visibility = Visibility.Visible;
                                 this.Text_dBm_1.Visibility = Visibility.Visible;
@@ -365,7 +365,7 @@ namespace VelbeDor.Views.Controller
                             // and disabled Btn_Update_1 stay, and Btn_Match_1 below is still enabled.
                             if (!Version.TryParse(_deviceModels[i].FirmwareVersion, out Version version2))
                             {
-                                Debug.WriteLine($"[UI-Right] 3.2.1.2 version parse failed: {_deviceModels[i].FirmwareVersion}");
+                                Debug.WriteLine($"[UI-Left] receiver version parse failed: {_deviceModels[i].FirmwareVersion}");
                             }
                             else if (version2?.CompareTo(targetVersion_Receiver) >= 0)
                             {
@@ -406,7 +406,7 @@ namespace VelbeDor.Views.Controller
                             this.Image_Status_3.Source = new ImageSourceConverter().ConvertFromString("pack://application:,,,/Icons/link-icon-conect-30x230@1x.png") as ImageSource;
 
                             this.Text_dBm_Value_3.Text = $"-{_deviceModels[i].RssiValue}dBm";
-                            if (_deviceModels[i].HandConnectStatus >= HandConnectStatus.Unknown && _deviceModels[i].FirmwareVersionGlove != "99.99.99")
+                            if (_deviceModels[i].HandConnectStatus >= HandConnectStatus.Unknown && _deviceModels[i].FirmwareVersionGlove != NoGlove)
                             {
                                 this.Text_dBm_Value_3.Visibility = Visibility.Visible;
                                 this.Text_dBm_3.Visibility = Visibility.Visible;
@@ -420,18 +420,18 @@ namespace VelbeDor.Views.Controller
                                 this.Text_FirmwareVersion_4.Text = $"{this.FindResource("FirmwareUpdate_Version")}V{_deviceModels[i].FirmwareVersionGlove}";
                                 // A glove version that does not parse leaves the glove panel as it
                                 // was; the signal icon and the receiver version check still run.
-                                var now = System.Version.TryParse(_deviceModels[i].FirmwareVersionGlove, out System.Version version);
+                                var parsed = System.Version.TryParse(_deviceModels[i].FirmwareVersionGlove, out System.Version version);
                                 // The right glove counts as current only if it also reaches 0.0.5.
                                 // Below that an update is offered even when targetVersion_Right is
                                 // lower.
-                                if (now && version.CompareTo(targetVersion_Right) >= 0 && version.CompareTo(new Version("0.0.5")) >= 0)
+                                if (parsed && version.CompareTo(targetVersion_Right) >= 0 && version.CompareTo(new Version("0.0.5")) >= 0)
                                 {
                                     Btn_Update_4.IsEnabled = false;
                                     this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
                                     this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
                                     this.Text_CheckUpdate_4.Text = $"{this.FindResource("Setting_LatestVersion")}";
                                 }
-                                else if (now)
+                                else if (parsed)
                                 {
                                     this.Text_CheckUpdate_4.Visibility = Visibility.Visible;
                                     this.Text_CheckUpdate_4.Foreground = new BrushConverter().ConvertFromString("#24CD81") as Brush;
@@ -460,8 +460,7 @@ namespace VelbeDor.Views.Controller
                             }
                             // On failure the receiver panel keeps the "checking" text and
                             // Btn_Update_3 stays disabled.
-                            var iswork = System.Version.TryParse(_deviceModels[i].FirmwareVersion, out System.Version version2);
-                            if (!iswork)
+                            if (!System.Version.TryParse(_deviceModels[i].FirmwareVersion, out System.Version version2))
                             {
                                 continue;
                             }

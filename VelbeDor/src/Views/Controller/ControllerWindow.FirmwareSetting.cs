@@ -39,15 +39,15 @@ namespace VelbeDor.Views.Controller {
                     // previous text.
                     if (Wifi.IsWifiSsidExists() && Uri.CheckHostName(ServiceCollectionExtensions.IP) != UriHostNameType.Unknown)
                     {
-                        var targetVersion_Receiver1 = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_receiver");
-                        var targetVersion_Left1 = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_left");
-                        var targetVersion_Right1 = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_right");
+                        var receiverTarget = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_receiver");
+                        var leftTarget = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_left");
+                        var rightTarget = await GetVersionAsync($"http://{ServiceCollectionExtensions.IP}/lorritra/get_firmware_version_right");
 
                         // Quotes around the reply are stripped, so "\"1.2.3\"" shows as
                         // target:1.2.3. A failed request leaves just "target:".
-                        TB_RX_TargetVer.Text = "target:" + targetVersion_Receiver1?.Trim('\"');
-                        TB_Handleft_TargetVer.Text = "target:" + targetVersion_Left1?.Trim('\"');
-                        TB_HandRight_TargetVer.Text = "target:" + targetVersion_Right1?.Trim('\"');
+                        TB_RX_TargetVer.Text = "target:" + receiverTarget?.Trim('\"');
+                        TB_Handleft_TargetVer.Text = "target:" + leftTarget?.Trim('\"');
+                        TB_HandRight_TargetVer.Text = "target:" + rightTarget?.Trim('\"');
                     }
                 }));
             }
@@ -223,7 +223,7 @@ namespace VelbeDor.Views.Controller {
         {
             // Pairing mode is sent to the glove before the dialog opens.
             _deviceModels[(short)Part.LeftArm].Pc2Mcu_EnterPairingMode();
-            _ChannelSettingWindow.Init(_deviceModels[(short)Part.LeftArm], Glove_Channel_1);
+            _ChannelSettingWindow.Init(_deviceModels[(short)Part.LeftArm], Glove_Channel_L);
 
             // 更新语言相关的UI状态
             switch (OSCManager.LanguageIndex)
@@ -259,7 +259,7 @@ namespace VelbeDor.Views.Controller {
         private void OnBtn_Match_3(object sender, RoutedEventArgs e) 
         { 
             _deviceModels[(short)Part.RightArm].Pc2Mcu_EnterPairingMode();
-            _ChannelSettingWindow.Init(_deviceModels[(short)Part.RightArm], Glove_Channel_2);
+            _ChannelSettingWindow.Init(_deviceModels[(short)Part.RightArm], Glove_Channel_R);
             // 更新语言相关的UI状态
             switch (OSCManager.LanguageIndex)
             {
@@ -332,7 +332,7 @@ namespace VelbeDor.Views.Controller {
                 _ChannelChangeWindow = new ChannelChangeWindow();
             }
 
-            this._ChannelChangeWindow?.ShowWithMask(this, _deviceModels[1]);
+            this._ChannelChangeWindow?.ShowWithMask(this, _deviceModels[(short)Part.RightArm]);
         }
 
         private void ComboBox_LeftChannelSelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -365,7 +365,7 @@ namespace VelbeDor.Views.Controller {
             {
                 _ChannelChangeWindow = new ChannelChangeWindow();
             }
-            this._ChannelChangeWindow.ShowWithMask(this, _deviceModels[0]);
+            this._ChannelChangeWindow.ShowWithMask(this, _deviceModels[(short)Part.LeftArm]);
         }
 
         #region  TextBox

@@ -166,8 +166,7 @@ namespace VelbeDor.Views.Controller
                 textBox.Resources.Source = InputNormal;
             }
 
-            TextBox tb = sender as TextBox;
-            CurrentBox = tb;
+            CurrentBox = sender as TextBox;
         }
 
         private void ComboBox_StreamSelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -438,8 +437,7 @@ namespace VelbeDor.Views.Controller
 
         private void GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            TextBox textBox = sender as TextBox;
-            Current = textBox;
+            Current = sender as TextBox;
         }
 
         private void TextChanged(object sender, TextChangedEventArgs e)
@@ -448,7 +446,7 @@ namespace VelbeDor.Views.Controller
             Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = culture;
 
-            TextBox textBox = (sender as TextBox); ;
+            TextBox textBox = sender as TextBox;
             if (textBox == null) return;
 
             if (float.TryParse(textBox.Text, out _))
@@ -482,7 +480,7 @@ namespace VelbeDor.Views.Controller
                 }
 
                 float tempFloat;
-                switch ((sender as TextBox).Name)
+                switch (textBox.Name)
                 {
                     case "RXPos":
                         Custom[0] = float.TryParse(RXPos.Text, out tempFloat) ? tempFloat : Custom[0];

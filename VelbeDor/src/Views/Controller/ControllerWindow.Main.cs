@@ -61,7 +61,7 @@ namespace VelbeDor.Views.Controller
         private Version targetVersion_Receiver, targetVersion_Left, targetVersion_Right;
         private Dictionary<string, SerialPort> GlovePort;
         private string Glove_Port_Name_L, Glove_Port_Name_R;
-        private short Glove_Channel_1, Glove_Channel_2;
+        private short Glove_Channel_L, Glove_Channel_R;
 
         private FirmwareUpdateSubWindow _FirmwareUpdateSubWindow;
         private ChannelSettingWindow _ChannelSettingWindow;

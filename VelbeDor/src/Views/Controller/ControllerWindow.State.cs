@@ -42,7 +42,7 @@ namespace VelbeDor.Views.Controller
         // Upload Firmware Change.
         private static readonly HttpClient httpClient = new HttpClient();
 
-        // Dropbox SelectionIndex Initialize
+        // Dropdown SelectionIndex Initialize
         private static int SelectionIndex = 0;
 
         // Firmware Update is ongoing check flag.

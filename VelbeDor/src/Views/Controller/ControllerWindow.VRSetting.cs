@@ -934,7 +934,7 @@ public partial class ControllerWindow
         }
         Configuration config =
             ConfigurationManager.OpenExeConfiguration(
-                ConfigurationUserLevel.None); // ConfigurationUserLevel.None 配置用戶是不區分用戶還是用戶聯遊，ConfigurationUserLevel.PerUserRoaming 配置用戶是用戶漫遊，ConfigurationUserLevel.PerUserLocal 配置用戶是本地用戶，不漫遊
+                ConfigurationUserLevel.None); // ConfigurationUserLevel.None 配置用戶是不區分用戶還是用戶聯遊，ConfigurationUserLevel.PerUserRoaming 配置用戶是用戶漫遊，ConfigurationUserLevel.PerUserRoamingAndLocal 配置用戶是本地用戶，不漫遊
         // The Settings indexer yields null for a missing key. VRSpaceSelectedIndex,
         // VRSpaceCustomValueStr and VRSpaceCustom must exist in the app config, or these
         // assignments throw.
@@ -945,7 +945,7 @@ public partial class ControllerWindow
         if (PlanSelection.SelectedIndex == 4)
         {
             // 保存數據到Settings
-            var CustomPlanList =
+            var customValueStr =
                 Right_x_offset_position.ToString("F2", CultureInfo.InvariantCulture) + @"," +
                 Right_y_offset_position.ToString("F2", CultureInfo.InvariantCulture) + @"," +
                 (-Right_z_offset_position).ToString("F2", CultureInfo.InvariantCulture) + @"," +
@@ -962,7 +962,7 @@ public partial class ControllerWindow
             // X/Y/Z degrees), then the left hand. Each value is followed by a comma, so the string
             // ends with one. Z position and Y degrees are negated back to the text-box sign, so
             // the stored string matches what the boxes showed.
-            config.AppSettings.Settings["VRSpaceCustomValueStr"].Value = CustomPlanList;
+            config.AppSettings.Settings["VRSpaceCustomValueStr"].Value = customValueStr;
 
             config.AppSettings.Settings["VRSpaceCustom"].Value = @"true";
         }

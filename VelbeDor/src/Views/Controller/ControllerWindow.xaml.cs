@@ -48,7 +48,7 @@ namespace VelbeDor.Views.Controller
             float leftGrabValue = 0.5f;
             float rightGrabValue = 1.0f;
 
-            float leftDeadZone = 0.15f;
+            float deadZone = 0.15f;
 
             //Left
             {
@@ -61,7 +61,7 @@ namespace VelbeDor.Views.Controller
                 leftGrabValue = _CalibrationManager.GetGrabValue(HandType.Left);
                 rightGrabValue = _CalibrationManager.GetGrabValueMax(HandType.Left);
 
-                leftDeadZone = _CalibrationManager.GetDeadZone(HandType.Left);
+                deadZone = _CalibrationManager.GetDeadZone(HandType.Left);
 
                 // A stored fraction becomes a slider index as (int)(value * 10) - 1, clamped at 0,
                 // so the slider moves in 10% steps. For example, 0.5 gives 5 - 1 = 4, and 0.55
@@ -102,10 +102,10 @@ namespace VelbeDor.Views.Controller
                 SliderArrange_LGrp.StartValue = indexS > 0 ? indexS : 0;
 
 
-                DeadZone_L.Text = Convert.ToInt32(Math.Round(leftDeadZone, 2) * 100).ToString() + "%";
+                DeadZone_L.Text = Convert.ToInt32(Math.Round(deadZone, 2) * 100).ToString() + "%";
                 // The dead zone slider works in 5% steps, with slider value = fraction * 20. For
                 // example, 0.15 gives 3, which the slider handler shows as 3 * 5 = 15%.
-                DeadZoneSlider_L.Value = leftDeadZone * 20;
+                DeadZoneSlider_L.Value = deadZone * 20;
             }
 
 
@@ -120,7 +120,7 @@ namespace VelbeDor.Views.Controller
                 leftGrabValue = _CalibrationManager.GetGrabValue(HandType.Right);
                 rightGrabValue = _CalibrationManager.GetGrabValueMax(HandType.Right);
 
-                leftDeadZone = _CalibrationManager.GetDeadZone(HandType.Right);
+                deadZone = _CalibrationManager.GetDeadZone(HandType.Right);
 
                 TriggerRate_RTP.Text = Convert.ToInt32(Math.Round(leftTrackpadValue, 2) * 100).ToString() + "%-" + Convert.ToInt32(Math.Round(rightTrackpadValue, 2) * 100).ToString() + "%";
                 var indexS = (int)(leftTrackpadValue * 10) - 1;
@@ -149,8 +149,8 @@ namespace VelbeDor.Views.Controller
                 // indexS, but the result is the same.
                 SliderArrange_RGrp.StartValue = (int)(leftGrabValue * 10) - 1 > 0 ? (int)(leftGrabValue * 10) - 1 : 0;
 
-                DeadZone_R.Text = Convert.ToInt32(Math.Round(leftDeadZone, 2) * 100).ToString() + "%";
-                DeadZoneSlider_R.Value = leftDeadZone * 20;
+                DeadZone_R.Text = Convert.ToInt32(Math.Round(deadZone, 2) * 100).ToString() + "%";
+                DeadZoneSlider_R.Value = deadZone * 20;
 
             }
 
@@ -252,19 +252,19 @@ namespace VelbeDor.Views.Controller
         /// <param name="newValue">変更後の値</param>
         private void OnStartValueChanged(object sender, double newValue)
         {
-            if (sender is SliderArrange savl)
+            if (sender is SliderArrange slider)
             {
-                switch (savl.Name)
+                switch (slider.Name)
                 {
                     case "SliderArrange_LTP":
                         {
                             // This is the inverse of the load mapping: a value of 0.1 + index / 10
                             // means index 4 stores 0.5 and index 0 stores 0.1. The label's (index
                             // + 1) * 10 shows the same figure as a percentage, here 50%.
-                            _CalibrationManager?.SetTrackpadValue(HandType.Left, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetTrackpadValue(HandType.Left, (float)(0.1 + slider.StartValue / 10.0f));
 
 
-                            TriggerRate_LTP.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LTP.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
 
@@ -274,38 +274,38 @@ namespace VelbeDor.Views.Controller
                             // handle writes the plain setter. This is the reverse of trackpad and
                             // grab, and it matches the getters InitSettingValues reads. Keep both
                             // sides paired the same way.
-                            _CalibrationManager?.SetTriggerValueMin(HandType.Left, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetTriggerValueMin(HandType.Left, (float)(0.1 + slider.StartValue / 10.0f));
 
-                            TriggerRate_LTrg.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LTrg.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_LGrp":
                         {
-                            _CalibrationManager?.SetGrabValue(HandType.Left, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetGrabValue(HandType.Left, (float)(0.1 + slider.StartValue / 10.0f));
 
-                            TriggerRate_LGrp.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LGrp.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_RTP":
                         {
-                            _CalibrationManager?.SetTrackpadValue(HandType.Right, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetTrackpadValue(HandType.Right, (float)(0.1 + slider.StartValue / 10.0f));
 
-                            TriggerRate_RTP.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RTP.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
 
                     case "SliderArrange_RTrg":
                         {
-                            _CalibrationManager?.SetTriggerValueMin(HandType.Right, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetTriggerValueMin(HandType.Right, (float)(0.1 + slider.StartValue / 10.0f));
 
-                            TriggerRate_RTrg.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RTrg.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_RGrp":
                         {
-                            _CalibrationManager?.SetGrabValue(HandType.Right, (float)(0.1 + savl.StartValue / 10.0f));
+                            _CalibrationManager?.SetGrabValue(HandType.Right, (float)(0.1 + slider.StartValue / 10.0f));
 
-                            TriggerRate_RGrp.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RGrp.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     default:
@@ -315,15 +315,15 @@ namespace VelbeDor.Views.Controller
         }
         private void OnEndValueChanged(object sender, double newValue)
         {
-            if (sender is SliderArrange savl)
+            if (sender is SliderArrange slider)
             {
-                switch (savl.Name)
+                switch (slider.Name)
                 {
                     case "SliderArrange_LTP":
                         {
-                            _CalibrationManager?.SetTrackpadValueMax(HandType.Left, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetTrackpadValueMax(HandType.Left, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_LTP.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LTP.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
 
@@ -332,38 +332,38 @@ namespace VelbeDor.Views.Controller
                             // The trigger end handle stores through SetTriggerValue, not a Max
                             // setter, because InitSettingValues reads the end of the trigger range
                             // from GetTriggerValue.
-                            _CalibrationManager?.SetTriggerValue(HandType.Left, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetTriggerValue(HandType.Left, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_LTrg.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LTrg.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_LGrp":
                         {
-                            _CalibrationManager?.SetGrabValueMax(HandType.Left, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetGrabValueMax(HandType.Left, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_LGrp.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_LGrp.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_RTP":
                         {
-                            _CalibrationManager?.SetTrackpadValueMax(HandType.Right, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetTrackpadValueMax(HandType.Right, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_RTP.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RTP.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
 
                     case "SliderArrange_RTrg":
                         {
-                            _CalibrationManager?.SetTriggerValue(HandType.Right, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetTriggerValue(HandType.Right, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_RTrg.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RTrg.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     case "SliderArrange_RGrp":
                         {
-                            _CalibrationManager?.SetGrabValueMax(HandType.Right, (float)(0.1 + savl.EndValue / 10.0f));
+                            _CalibrationManager?.SetGrabValueMax(HandType.Right, (float)(0.1 + slider.EndValue / 10.0f));
 
-                            TriggerRate_RGrp.Text = ((savl.StartValue + 1) * 10) + "%-" + ((savl.EndValue + 1) * 10) + "%";
+                            TriggerRate_RGrp.Text = ((slider.StartValue + 1) * 10) + "%-" + ((slider.EndValue + 1) * 10) + "%";
                             break;
                         }
                     default:
